@@ -1,0 +1,35 @@
+using HVRCORE;
+using UnityEngine;
+
+
+
+namespace AntiSmoke
+{
+    public class VRInput : MonoBehaviour
+    {
+        public enum KeyCode
+        {
+            Back = 1,
+        }
+
+        /// <summary>
+        /// Returns true as soon as any available valid controller reports the button down;
+        /// unavailable controllers are skipped.
+        /// </summary>
+        public static bool GetKeyDown(KeyCode keyCode)
+        {
+            foreach (var i in HvrApi.GetControllerHandle().GetValidIndices())
+            {
+                var controller = HvrApi.GetControllerHandle().GetControllerByIndex(i);
+                if (controller.IsAvailable())
+                {
+                    if (controller.IsButtonDown(keyCode))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+    }
+}
