@@ -59,6 +59,21 @@ public class HVRHandInput : VRHandInput
         }
     }
 
+    protected override bool GetVRKeyDown(Button button)
+    {
+        return GetButtonState(button, mController.IsButtonDown);
+    }
+
+    protected override bool GetVRKeyPress(Button button)
+    {
+        return GetButtonState(button, mController.IsButtonPressed);
+    }
+
+    protected override bool GetVRKeyUp(Button button)
+    {
+        return GetButtonState(button, mController.IsButtonUp);
+    }
+
     bool GetButtonState(Button button, System.Func<HVRCORE.ButtonType,bool>func)
     {
         return (button & Button.Action) != 0 && func(actionKey) ||

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 [RequireComponent(typeof(VRRayInput))]
 public class VRRayController : MonoBehaviour
