@@ -70,7 +70,7 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 if (t.IsInstanceOfType(go)) list.Add(go);
                 foreach (var c in go.components)
-                    if (t.IsInstanceOfType(c) && !(c is Behaviour b && !b.enabled)) list.Add(c);
+                    if (t.IsInstanceOfType(c) && !c.destroyed) list.Add(c);
             }
             return list.ToArray();
         }
