@@ -17,8 +17,8 @@ namespace Aids
         }
 
         /// <summary>
-        /// Averages over at least one unscaled second, unaffected by timeScale; subtracting 1 keeps
-        /// the remainder. Example: 61 frames in 1.02 s gives about 59.8.
+        /// Averages over at least one unscaled second, unaffected by timeScale; each second starts
+        /// afresh. Example: 61 frames in 1.02 s gives about 59.8.
         /// </summary>
         void LateUpdate()
         {
@@ -28,7 +28,7 @@ namespace Aids
             if (mDeltaTime >= 1f)
             {
                 mFps = mDeltaFrameCount / mDeltaTime;
-                mDeltaTime -= 1f;
+                mDeltaTime = 0f;
                 mDeltaFrameCount = 0f;
             }
             if (mText != null)
