@@ -9,6 +9,13 @@ namespace FlyFighting
     /// </summary>
     public class GameController : MonoBehaviour
     {
+        public enum GameState
+        {
+            Stoped,
+            Started,
+            Paused,
+        }
+
         public float levelTime = 90f;
         public static float currentTime
         {

@@ -20,7 +20,7 @@ namespace FlyFighting
 
             if (timeText != null)
             {
-                if (GameController.gameState == GameController.GameState.Level)
+                if (GameController.gameState == GameController.GameState.Started)
                 {
                     // Casting to int before dividing truncates fractions, so 59.9 s still shows
                     // 00:59.
@@ -35,7 +35,7 @@ namespace FlyFighting
 
             if (scoreText != null)
             {
-                if (GameController.gameState == GameController.GameState.Level)
+                if (GameController.gameState == GameController.GameState.Started)
                 {
                     scoreText.text = string.Format(scoreTextFormat, GameController.score);
                 }

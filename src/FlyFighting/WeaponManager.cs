@@ -83,7 +83,7 @@ namespace FlyFighting
                 timeGains.RemoveAt(0);
             }
 
-            if (GameController.gameState == GameController.GameState.Level)
+            if (GameController.gameState == GameController.GameState.Started)
             {
                 // Weapons are ordered by unlock score; reaching the current weapon's score moves
                 // up one step per frame until the last weapon, which is never swapped out.
