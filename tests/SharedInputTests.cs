@@ -8,7 +8,7 @@ public class SharedInputTests : GameTest
     [Fact]
     public void HandAnswersFromKeysThenFromTheController()
     {
-        Load<VRScene>("VR");
+        Load<VRScene>("VR").rig.head.GetComponent<FlyFighting.MouseCamera>().enabled = false; // Menu would leave the scene
         Frames();
         var right = VRHandInput.rightHand;
         Assert.Equal(VRRigIdentify.Tag.LeftHand, VRHandInput.leftHand.handType);

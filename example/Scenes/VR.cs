@@ -11,6 +11,7 @@ public class VRScene : SceneDef
     {
         clicks = 0;
         rig = Rig.Build(Vector3.zero);
+        rig.head.AddComponent<FlyFighting.MouseCamera>();
         var button = Scenes.Make("WorldButton", null, new Vector3(0, 1.3f, 3));
         button.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f);
         button.AddComponent<Button>().onClick.AddListener(() =>
@@ -25,9 +26,9 @@ public class VRScene : SceneDef
     {
         var cursor = rig.cursor.GetComponent<VRDefaultCursor>();
         var line = (LineRenderer)cursor.rayRenderer;
-        return string.Format("scene VR | action {0} | axis {1} | icon at {2} colour {3} | line end {4} | clicks {5}",
+        return string.Format("scene VR | action {0} | axis {1} | icon at {2} colour {3} | line end {4} | clicks {5} | head {6}",
             VRHandInput.IsKeyPressed(VRHandInput.Button.Action), VRHandInput.rightHand.axis, cursor.iconTransform.position,
-            cursor.icon.canvasRenderer.GetColor(), line.GetPosition(1), clicks);
+            cursor.icon.canvasRenderer.GetColor(), line.GetPosition(1), clicks, rig.head.transform.localEulerAngles);
     }
 
     public override string Script
