@@ -23,7 +23,7 @@ namespace AntiSmoke
                 var controller = HvrApi.GetControllerHandle().GetControllerByIndex(i);
                 if (controller.IsAvailable())
                 {
-                    if (controller.IsButtonDown(keyCode))
+                    if (controller.IsButtonDown((ButtonType)keyCode))
                     {
                         return true;
                     }

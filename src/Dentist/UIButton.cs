@@ -1,11 +1,10 @@
-using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Dentist
 {
-    public class UIButton : InteractComponent
+    public class UIButton : AntiSmoke.UIComponent
     {
         public float clickTime = 1;
         public Image GazingImage;
