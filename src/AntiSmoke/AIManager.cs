@@ -13,7 +13,7 @@ namespace AntiSmoke
 		public Transform PlayerTransform;
 		// Largest turn, in degrees, of a shot away from the straight line to the player.
 		[SerializeField]
-		private float shotSpread = 5.0f;
+		private float shotSpread = 3.0f;
 
 		private void Awake()
 		{
