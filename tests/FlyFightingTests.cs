@@ -296,6 +296,6 @@ public class FlyFightingTests : GameTest
         Time.timeScale = 0;
         for (int i = 0; i < 60; i++) Engine.Tick(1f / 30f);
         Assert.StartsWith("Fps: ", scene.fps.text);
-        Assert.InRange(float.Parse(scene.fps.text.Substring(5)), 29f, 30.5f);
+        Assert.Equal(30f, float.Parse(scene.fps.text.Substring(5)), 2);
     }
 }

@@ -32,9 +32,8 @@ namespace FlyFighting
             if (mDeltaTime >= 1)
             {
                 mFps = mDeltaFrameCount / mDeltaTime;
-                // Subtracting one second instead of zeroing carries the overshoot into the next
-                // window.
-                mDeltaTime--;
+                // Each window starts afresh, its time with its frame count.
+                mDeltaTime = 0;
                 mDeltaFrameCount = 0;
             }
 
