@@ -55,14 +55,12 @@ namespace UnityEngine
             time = normalizedTime * s.length;
         }
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
         public void SetInteger(string name, int value)
         {
             if (ints.TryGetValue(name, out var old) && old == value) return;
             ints[name] = value;
             changedInts.Add(name);
         }
-        public int GetInteger(string name) { return ints.TryGetValue(name, out var v) ? v : 0; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {

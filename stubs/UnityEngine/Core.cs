@@ -12,7 +12,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
@@ -40,33 +39,21 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return Down(key.ToString()); }
         public static bool GetKeyUp(KeyCode key) { return Up(key.ToString()); }
         public static bool GetButton(string name) { return held.Contains("button:" + name); }
-        public static bool GetButtonDown(string name) { return Down("button:" + name); }
-        public static bool GetButtonUp(string name) { return Up("button:" + name); }
         public static float GetAxis(string name) { return axes.TryGetValue(name, out var v) ? v : 0f; }
-        public static bool GetMouseButton(int b) { return GetKey(KeyCode.Mouse0 + b); }
-        public static bool GetMouseButtonDown(int b) { return GetKeyDown(KeyCode.Mouse0 + b); }
-        public static bool GetMouseButtonUp(int b) { return GetKeyUp(KeyCode.Mouse0 + b); }
     }
 
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c = default(Color), float d = 0) { }
-        public static void DrawRay(Vector3 a, Vector3 b, Color c = default(Color), float d = 0) { }
     }
 
     public static class Application
     {
         /// <summary>The program's own folder, where the build copies the Resources folders.</summary>
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-        public static bool isEditor { get { return false; } }
-        public static void Quit() { Engine.Report("quit"); }
     }
 
     public class TextAsset : Object
@@ -99,12 +86,6 @@ namespace UnityEngine
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public static void SetInt(string key, int v) { values[key] = v; }
         public static int GetInt(string key, int d = 0) { return values.TryGetValue(key, out var v) && v is int i ? i : d; }
-        public static void SetFloat(string key, float v) { values[key] = v; }
-        public static float GetFloat(string key, float d = 0) { return values.TryGetValue(key, out var v) && v is float f ? f : d; }
-        public static void SetString(string key, string v) { values[key] = v; }
-        public static string GetString(string key, string d = "") { return values.TryGetValue(key, out var v) && v is string s ? s : d; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
         public static void Save() { }
     }

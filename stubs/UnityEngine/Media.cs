@@ -14,8 +14,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute, playOnAwake = true;
-        public float volume = 1f, pitch = 1f;
+        public bool loop;
         [NonSerialized] float startedAt = -1f;
         [NonSerialized] bool playing;
 
@@ -34,7 +33,6 @@ namespace UnityEngine
             if (playing) Engine.Report("stop " + (clip ? clip.name : "nothing") + " on " + gameObject.name);
             playing = false;
         }
-        public void Pause() { playing = false; }
         public void PlayOneShot(AudioClip c, float volumeScale = 1f)
         {
             Engine.Report("play one shot " + (c ? c.name : "nothing") + " on " + gameObject.name);
@@ -47,10 +45,7 @@ namespace UnityEngine
 
     public class AudioListener : Behaviour { }
 
-    public class AudioLowPassFilter : Behaviour
-    {
-        public float cutoffFrequency = 5000f;
-    }
+    public class AudioLowPassFilter : Behaviour { }
 
     public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
 
@@ -58,7 +53,6 @@ namespace UnityEngine
     {
         [NonSerialized] bool playing;
         public bool isPlaying { get { return playing; } }
-        public bool isStopped { get { return !playing; } }
         public void Play(bool withChildren = true) { Each(withChildren, p => p.playing = true); }
         public void Stop(bool withChildren = true, ParticleSystemStopBehavior behavior = ParticleSystemStopBehavior.StopEmitting)
         {
@@ -133,7 +127,6 @@ namespace UnityEngine
     {
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Color backgroundColor;
-        public float fieldOfView = 60f;
         /// <summary>The first enabled camera on an active object tagged MainCamera.</summary>
         public static Camera main
         {
@@ -151,6 +144,5 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true;
     }
 }

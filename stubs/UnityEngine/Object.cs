@@ -8,11 +8,8 @@ using System.Reflection;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
@@ -36,7 +33,6 @@ namespace UnityEngine
         public override bool Equals(object o) { return o is Object u ? this == u : o == null && destroyed; }
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
-        public int GetInstanceID() { return base.GetHashCode(); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t)
@@ -132,11 +128,10 @@ namespace UnityEngine
         public Component GetComponent(Type t) { return components.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.destroyed); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return transform.GetComponentInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
-        public T[] GetComponents<T>() { return transform.GetComponents<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
         public bool CompareTag(string t) { return tag == t; }
 
-        public void SendMessage(string method, object arg = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string method, object arg = null)
         {
             foreach (var c in components.OfType<MonoBehaviour>().ToArray())
                 Engine.Call(c, method, arg);
@@ -150,13 +145,7 @@ namespace UnityEngine
         {
             return Engine.live.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
         }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.live.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-        }
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Component : Object
     {
@@ -168,7 +157,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)gameObject.GetComponent(typeof(T)); }
         public Component GetComponent(Type t) { return gameObject.GetComponent(t); }
-        public T[] GetComponents<T>() { return gameObject.components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -192,7 +180,7 @@ namespace UnityEngine
             return default(T);
         }
         public bool CompareTag(string t) { return gameObject.tag == t; }
-        public void SendMessage(string method, object arg = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessage(method, arg, options); }
+        public void SendMessage(string method, object arg = null) { gameObject.SendMessage(method, arg); }
     }
 
     public class Behaviour : Component
@@ -225,7 +213,6 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public class WaitForEndOfFrame : YieldInstruction { }
 
     public class MonoBehaviour : Behaviour
     {
@@ -238,7 +225,6 @@ namespace UnityEngine
             Engine.Step(co);
             return co;
         }
-        public Coroutine StartCoroutine(string method) { return StartCoroutine((IEnumerator)Engine.Call(this, method, null)); }
         public void StopCoroutine(Coroutine co) { if (co != null) co.done = true; }
         public void StopCoroutine(IEnumerator routine)
         {
@@ -250,11 +236,6 @@ namespace UnityEngine
         }
 
         public void Invoke(string method, float time) { Engine.invokes.Add((this, method, Time.time + time, -1f)); }
-        public void InvokeRepeating(string method, float time, float rate) { Engine.invokes.Add((this, method, Time.time + time, rate)); }
-        public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-        public void CancelInvoke(string method) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == method); }
-        public bool IsInvoking(string method) { return Engine.invokes.Any(i => i.owner == this && i.method == method); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

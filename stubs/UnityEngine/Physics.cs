@@ -83,12 +83,6 @@ namespace UnityEngine
         public int value;
         public static implicit operator int(LayerMask m) { return m.value; }
         public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-        public static int NameToLayer(string name) { return layers.TryGetValue(name, out var l) ? l : -1; }
-        public static string LayerToName(int layer) { return layers.FirstOrDefault(p => p.Value == layer).Key ?? ""; }
-        public static int GetMask(params string[] names)
-        {
-            return names.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
-        }
     }
 
     public static class Physics
