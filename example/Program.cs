@@ -14,7 +14,8 @@ public static class Program
   button <Fire1> down|up         Input buttons;  axis <Mouse X> <value>
   aim <object> <target>          turn an object to face another, by name
   turn <object> <x> <y> <z>      set an object's local Euler angles
-  hvr <ButtonType> down|up       the right-hand controller (connected on first use);  touch <x> <y>
+  hvr <ButtonType> down|up [i]   a controller (connected on first use, with those before it):
+  touch <x> <y> [i]              i is 1 for the right hand (the default), 2 for the left
   load <scene>                   SceneManager.LoadScene";
 
     public static int Main(string[] args)
@@ -52,16 +53,36 @@ public static class Program
             case "release": Input.Release(Enum.Parse<KeyCode>(w[1])); break;
             case "button": Input.SetButton(w[1], w[2] == "down"); break;
             case "axis": Input.SetAxis(string.Join(" ", w.Skip(1).Take(w.Length - 2)), float.Parse(w[w.Length - 1])); break;
-            case "aim": GameObject.Find(w[1]).transform.LookAt(GameObject.Find(w[2]).transform); break;
-            case "turn": GameObject.Find(w[1]).transform.localEulerAngles = new Vector3(float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4])); break;
+            case "aim":
+                Transform from = Find(w[1]), to = from ? Find(w[2]) : null;
+                if (to) from.LookAt(to);
+                break;
+            case "turn":
+                var turned = Find(w[1]);
+                if (turned) turned.localEulerAngles = new Vector3(float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4]));
+                break;
             case "hvr":
-                var c = HvrApi.Connect(1);
+                var c = Pad(w);
                 if (w[2] == "down") c.Press(Enum.Parse<ButtonType>(w[1]));
                 else c.Release(Enum.Parse<ButtonType>(w[1]));
                 break;
-            case "touch": HvrApi.Connect(1).touch = new Vector2(float.Parse(w[1]), float.Parse(w[2])); break;
+            case "touch": Pad(w).touch = new Vector2(float.Parse(w[1]), float.Parse(w[2])); break;
             case "load": SceneManager.LoadScene(w[1]); break;
             default: Console.WriteLine("unknown command: " + line); break;
         }
+    }
+
+    /// <summary>The active object of that name, or one line saying there is none.</summary>
+    static Transform Find(string name)
+    {
+        var go = GameObject.Find(name);
+        if (!go) Console.WriteLine("no object " + name);
+        return go ? go.transform : null;
+    }
+
+    /// <summary>The controller that the command's optional fourth word names; 1, the right hand, by default.</summary>
+    static Controller Pad(string[] w)
+    {
+        return HvrApi.Connect(w.Length > 3 ? int.Parse(w[3]) : 1);
     }
 }

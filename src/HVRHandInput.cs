@@ -34,6 +34,7 @@ public class HVRHandInput : VRHandInput
                 mController = null;
             }
         }
+        mCheckAxisKeys = true; // the base keeps mTouchDirection, which GetButtonState reads, only while this is on
         base.Update();
     }
 

@@ -55,6 +55,7 @@ public class AntiSmokeTests : GameTest
         var s = Start();
         var played = Record();
         Assert.True(s.gm.startUI.activeSelf && s.gm.UIBG.activeSelf && !s.gm.endUI.activeSelf);
+        Assert.True(s.gm.BGM.isPlaying);
         Input.Press(KeyCode.F);
         Frames();
         Assert.False(s.gm.startUI.activeSelf || s.gm.UIBG.activeSelf);
@@ -81,6 +82,28 @@ public class AntiSmokeTests : GameTest
         s.gm.Play();
         s.player.OnHit(s.player.MaxHp);
         Assert.True(s.gm.endUI.activeSelf && !s.gm.startUI.activeSelf);
+    }
+
+    [Fact]
+    public void HoldingFire1ThroughAKillBringsTheNextMonsterOnce()
+    {
+        var s = Start();
+        var played = Record();
+        s.gm.Play();
+        Frames();
+        var m = s.gm.currentMonster.GetComponent<AIBase>();
+        m.OnHit(m.MaxHp - s.player.damage);
+        Input.SetButton("Fire1", true);
+        Aim(s, () => m.transform.position + Vector3.up);
+        Assert.Null(s.gm.currentMonster);
+        // The dying monster keeps its collider: three more shots land on it.
+        for (int shot = 0; shot < 3; shot++) Aim(s, () => m.transform.position + Vector3.up);
+        Input.SetButton("Fire1", false);
+        Assert.Equal(0, m.m_CurrentHp);
+        Assert.Single(played, "play one shot dead on BGM");
+        Engine.Run(4f);
+        Assert.Equal("SmokeMonster4(Clone)", s.gm.currentMonster.name);
+        Assert.Single(Object.FindObjectsOfType<AIBase>(), x => !(x is SmokeMonster3AI));
     }
 
     [Fact]
@@ -293,7 +316,7 @@ public class AntiSmokeTests : GameTest
         Assert.Equal("AntiSmoke", SceneManager.GetActiveScene().name);
         Assert.NotSame(old, GameManager.Instance);
         Assert.True(GameManager.Instance);
-        new GameObject("Menu").AddComponent<ButtonEvent>().LoadScene("Dentist");
+        GameManager.Instance.endUI.transform.Find("Dentist").GetComponent<Button>().onClick.Invoke();
         Assert.Equal("Dentist", SceneManager.GetActiveScene().name);
         new GameObject("Menu").AddComponent<ButtonEvent>().Quit();
         Assert.Equal("GameCenter", SceneManager.GetActiveScene().name);

@@ -14,9 +14,10 @@ public class FlyFightingTests : GameTest
 
     public FlyFightingTests()
     {
-        // The game keeps its round state and first-show flag in statics across scene loads.
+        // The game keeps its round state, score and first-show flag in statics across scene loads.
         typeof(UIMain).GetField("firstShow", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         typeof(GameController).GetField("_gameState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, GameController.GameState.Stoped);
+        typeof(GameController).GetProperty("score").SetValue(null, 0);
         Engine.Reported += played.Add;
         Random.InitState(5);
     }

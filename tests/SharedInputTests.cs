@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using HVRCORE;
 using UnityEngine;
 using Xunit;
@@ -46,6 +49,12 @@ public class SharedInputTests : GameTest
         Assert.True(right.isActionKeyUp && !right.isActionKeyPress);
         rightPad.touch = new Vector2(0.2f, -0.9f);
         Assert.Equal(new Vector2(0.2f, -0.9f), right.axis);
+
+        // With the mapping off, the pad's direction picks which direction TouchpadTouch answers.
+        rightPad.Press(ButtonType.TouchpadTouch);
+        Frames();
+        Assert.True(right.GetKeyDown(Button.Down) && right.GetKeyPress(Button.Down));
+        Assert.False(right.GetKeyPress(Button.Up) || right.GetKeyPress(Button.Left) || right.GetKeyPress(Button.Right));
     }
 
     [Fact]
@@ -64,38 +73,77 @@ public class SharedInputTests : GameTest
     }
 
     [Fact]
-    public void StickMapsToDirectionKeysForOneFrameEach()
+    public void LeftStickMapsToDirectionKeysForOneFrameEach()
     {
-        Load<VRScene>("VR");
-        var pad = HvrApi.Connect(1);
-        var right = VRHandInput.rightHand;
-        right.mapAxisToDirectionKeys = true;
+        Load<VRScene>("VR"); // the scene maps the left hand's pad to the direction keys
+        var pad = HvrApi.Connect(2);
+        var left = VRHandInput.leftHand;
         pad.touch = new Vector2(0, 1);
         Frames();
-        Assert.True(right.GetKeyDown(Button.Up) && !right.GetKeyPress(Button.Up));
+        Assert.True(left.GetKeyDown(Button.Up) && !left.GetKeyPress(Button.Up));
         Frames();
-        Assert.True(right.GetKeyPress(Button.Up) && !right.GetKeyDown(Button.Up));
+        Assert.True(left.GetKeyPress(Button.Up) && !left.GetKeyDown(Button.Up));
         pad.touch = new Vector2(0.5f, 0.5f);
         Frames();
-        Assert.True(right.GetKeyUp(Button.Up) && right.GetKeyDown(Button.Right));
+        Assert.True(left.GetKeyUp(Button.Up) && left.GetKeyDown(Button.Right));
         pad.touch = new Vector2(0.1f, 0.1f);
         Frames();
-        Assert.True(right.GetKeyUp(Button.Right));
+        Assert.True(left.GetKeyUp(Button.Right));
         Frames();
-        Assert.False(right.GetKeyUp(Button.Right) || right.GetKeyPress(Button.Right));
+        Assert.False(left.GetKeyUp(Button.Right) || left.GetKeyPress(Button.Right));
     }
 
     [Fact]
-    public void MouseRayInputUsesTheLeftButton()
+    public void MouseRayOnTheHeadClicksWhatTheMouseTurnsItToOncePerPress()
     {
-        var input = new GameObject("Mouse").AddComponent<MouseVRRayInput>();
+        var scene = Load<VRScene>("VR");
+        var input = scene.rig.head.GetComponent<MouseVRRayInput>();
         Input.Press(KeyCode.Mouse0);
         Frames();
         Assert.True(input.isActionKeyDown && input.isActionKeyPress);
         Assert.False(input.available);
+        Frames(10);
+        Assert.Equal(1, scene.clicks);
         Input.Release(KeyCode.Mouse0);
         Frames();
         Assert.True(input.isActionKeyUp && !input.isActionKeyPress);
+
+        Input.SetAxis("Mouse X", 1);
+        Frames(30);
+        Input.SetAxis("Mouse X", 0);
+        Assert.Equal(30f, scene.rig.head.transform.localEulerAngles.y, 3);
+        Input.Press(KeyCode.Mouse0);
+        Frames(10);
+        Assert.Equal(1, scene.clicks);
+    }
+
+    [Fact]
+    public void EveryBuiltInScriptRunsToItsEndAndAMissingObjectIsSaid()
+    {
+        foreach (var name in Scenes.All.Keys)
+            for (int run = 0; run < 2; run++)
+            {
+                Engine.Reset();
+                Assert.Equal(0, Program.Main(new[] { name }));
+            }
+
+        var script = Path.GetTempFileName();
+        File.WriteAllText(script, "aim Nobody Head\nturn Nobody 0 90 0\nwait 0.1\n");
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        Engine.Reset();
+        try
+        {
+            Assert.Equal(0, Program.Main(new[] { "VR", script }));
+        }
+        finally
+        {
+            Console.SetOut(console);
+            File.Delete(script);
+        }
+        Assert.Equal(2, output.ToString().Split('\n').Count(l => l.Trim() == "no object Nobody"));
+        Assert.Contains("scene VR |", output.ToString());
     }
 
     [Fact]

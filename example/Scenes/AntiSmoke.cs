@@ -59,6 +59,8 @@ public class AntiSmokeScene : SceneDef
         reload.onClick.AddListener(reload.gameObject.AddComponent<ButtonEvent>().ReloadScene);
         var quit = UIButton(gm.endUI, "Quit", 1);
         quit.onClick.AddListener(quit.gameObject.AddComponent<ButtonEvent>().Quit);
+        var dentist = UIButton(gm.endUI, "Dentist", 2).gameObject.AddComponent<ButtonEvent>();
+        dentist.GetComponent<Button>().onClick.AddListener(() => dentist.LoadScene("Dentist"));
 
         var ai = Scenes.Make("AIManager", null, Vector3.zero, typeof(AIManager)).GetComponent<AIManager>();
         ai.PlayerTransform = p.transform;
@@ -192,7 +194,8 @@ public class AntiSmokeScene : SceneDef
     {
         get
         {
-            return @"# Play with the ray (F), then shoot each monster: Fire1 held 0.3 s is one shot
+            return @"# Play with the ray (F), then shoot each monster: Fire1 held 0.3 s is one shot, and held 1 s
+# more through its death, which takes no more hits; the next comes 4 s after the kill
 wait 0.5
 press F
 wait 0.1
@@ -204,23 +207,27 @@ aim RightHand SmokeMonster2(Clone)
 wait 0.3
 aim RightHand SmokeMonster2(Clone)
 wait 0.3
+wait 1
 button Fire1 up
-wait 4.1
+wait 3.1
 aim RightHand SmokeMonster4(Clone)
 button Fire1 down
 wait 1.2
+wait 1
 button Fire1 up
-wait 4.1
+wait 3.1
 aim RightHand SmokeMonster5(Clone)
 button Fire1 down
 wait 0.9
+wait 1
 button Fire1 up
-wait 4.1
+wait 3.1
 aim RightHand SmokeMonster6(Clone)
 button Fire1 down
 wait 1.8
+wait 1
 button Fire1 up
-wait 2";
+wait 1";
         }
     }
 }

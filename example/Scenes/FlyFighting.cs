@@ -22,6 +22,8 @@ public class FlyFightingScene : SceneDef
 
     public override void Build(string name)
     {
+        // A fixed seed, so that a run prints the same each time.
+        Random.InitState(1);
         if (!listening)
         {
             listening = true;
@@ -234,8 +236,9 @@ wait 2
 press Q
 wait 0.1
 release Q
-wait 30
-# time-out: game over with the score; Return goes to the menu; Quit leaves
+wait 33
+# time-out (the round's 30 s, and 10 s more once the score reaches 20): game over with the score;
+# Return goes to the menu; Quit leaves
 aim RightHand Return
 press E
 wait 0.1

@@ -20,10 +20,11 @@ namespace AntiSmoke
 		
 
 		/// <summary>
-		/// Reached by the player's raycast through SendMessage.
+		/// Reached by the player's raycast through SendMessage; a monster whose hp is gone takes no more hits.
 		/// </summary>
 		public void OnHit(int damage)
 		{
+			if (m_CurrentHp <= 0) return;
 			m_CurrentHp -= damage;
 			GetComponentInChildren<HPBar>().hp = m_CurrentHp;
 

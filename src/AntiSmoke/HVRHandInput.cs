@@ -50,6 +50,7 @@ namespace AntiSmoke
                 }
 
             }
+            mCheckAxisKeys = true; // the base keeps mTouchDirection, which GetButtonState reads, only while this is on
             base.Update();
         }
 

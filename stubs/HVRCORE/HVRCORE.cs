@@ -69,11 +69,11 @@ namespace HVRCORE
 
         public static ControllerHandle GetControllerHandle() { return handle; }
 
-        /// <summary>Host-only: connects the controller of that index (0 is the head, connected with
-        /// the first one) and gives it.</summary>
+        /// <summary>Host-only: connects the controller of that index, with the head (0) and those
+        /// before it, so that it is that entry of the valid indices, and gives it.</summary>
         public static Controller Connect(int index)
         {
-            foreach (var i in new[] { 0, index })
+            for (int i = 0; i <= index; i++)
                 if (!handle.controllers.ContainsKey(i)) handle.controllers[i] = new Controller();
             return handle.controllers[index];
         }

@@ -15,8 +15,17 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
+        public bool playOnAwake = true;
         [NonSerialized] float startedAt = -1f;
-        [NonSerialized] bool playing;
+        [NonSerialized] bool playing, awoken;
+
+        /// <summary>Once, when the source first comes alive on an active object: plays its clip if told to.</summary>
+        internal void Awake()
+        {
+            if (awoken || !gameObject.activeInHierarchy) return;
+            awoken = true;
+            if (playOnAwake && clip && enabled) Play();
+        }
 
         public bool isPlaying
         {

@@ -86,6 +86,7 @@ namespace UnityEngine
 
         static void RefreshAll(IEnumerable<GameObject> gos)
         {
+            foreach (var source in gos.SelectMany(g => g.components.OfType<AudioSource>()).ToArray()) source.Awake();
             foreach (var go in gos.ToArray())
                 foreach (var mb in Scripts(go).ToArray()) Refresh(mb);
         }
