@@ -66,9 +66,11 @@ public class AidsTests : GameTest
         Assert.Equal(9f, rig.position.z, 3);
         Assert.Equal("伤害:1", scene.damageText.text);
 
+        // 30 degrees at g 0.08 steers 2.4 per second, at 30 frames a second as at 60.
         head.localEulerAngles = new Vector3(0, 0, -30);
-        Engine.Run(1);
-        Assert.InRange(rig.position.x, 2f, 2.9f);
+        Engine.Run(0.5f, 1f / 30f);
+        Engine.Run(0.5f);
+        Assert.InRange(rig.position.x, 2.35f, 2.45f);
         Assert.Equal(12f, rig.position.z, 3);
         Engine.Run(1);
         Assert.Equal(3f, rig.position.x);

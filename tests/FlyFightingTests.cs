@@ -174,6 +174,17 @@ public class FlyFightingTests : GameTest
         GameController.StopGame();
         Frames();
         Assert.Empty(Flies());
+
+        // Ids listed without weights weigh 1 each.
+        Object.Destroy(Object.FindObjectOfType<ObjectManager>());
+        var table = new GameObject("Table");
+        table.SetActive(false);
+        var manager = table.AddComponent<ObjectManager>();
+        manager.objects = scene.flies.Select(f => f.GetComponent<IdentifiedObject>()).ToArray();
+        manager.te = new TextAsset(System.Text.Encoding.UTF8.GetBytes("<Objects><Object id=\"1\"/><Object id=\"2\"/><RObject rid=\"1\" objects=\"1 2\"/></Objects>"));
+        Frames();
+        table.SetActive(true);
+        Assert.InRange(Enumerable.Range(0, 400).Count(i => ObjectManager.GetRandomObject(1).id == 1), 160, 240);
     }
 
     [Fact]

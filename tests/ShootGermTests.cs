@@ -108,6 +108,12 @@ public class ShootGermTests : GameTest
         Assert.True(Until(() => !bullet, 300));
         Assert.Equal(90, s.player.CurrentHp);
         Assert.True(shooter.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("idle"));
+
+        // Disabled and enabled again, it goes on shooting.
+        shooter.gameObject.SetActive(false);
+        Frames();
+        shooter.gameObject.SetActive(true);
+        Assert.True(Until(() => shooter.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("attack")));
     }
 
     [Fact]

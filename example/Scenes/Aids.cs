@@ -55,6 +55,7 @@ public class AidsScene : SceneDef
         steering.left = -3;
         steering.right = 3;
         steering.speed = 3;
+        steering.g = 0.08f;
         steering.damageText = damageText;
 
         var follower = Scenes.Make("FollowCamera", null, new Vector3(0, 3, -5), typeof(Camera)).AddComponent<CameraFollower>();

@@ -39,7 +39,7 @@ namespace Aids
             // moves right.
             var angle = Vector3.Angle(projX, transform.up) * Mathf.Sign(Vector3.Dot(projX, transform.right));//拿 相机的y轴 与 这个物体的y轴
 
-            mTurnVelocity = transform.right * (angle * g * Time.deltaTime);
+            mTurnVelocity = transform.right * (angle * g);
 
             pos +=  mTurnVelocity * Time.deltaTime;
 

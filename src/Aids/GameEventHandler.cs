@@ -60,8 +60,8 @@ namespace Aids
 
         /// <summary>
         /// Does nothing before any registration. Typed listeners run first, in registration order;
-        /// a true result stops only that list, and the All list still runs. Registering or
-        /// unregistering on a list during its dispatch makes the foreach throw.
+        /// a true result stops only that list, and the All list still runs. Each list is copied
+        /// before dispatch, so a listener may register or unregister during it.
         /// </summary>
         public static void SendMessage(MessageType msgType, int what, params object[] args)
         {
@@ -72,7 +72,7 @@ namespace Aids
             List<OnMessage> m = mHandler.mLisnters[(byte)msgType];
             if (m != null)
             {
-                foreach (var l in m)
+                foreach (var l in m.ToArray())
                 {
                     if (l(msgType, what, args))
                     {
@@ -80,7 +80,7 @@ namespace Aids
                     }
                 }
             }
-            foreach (var l in mHandler.mLisnersAll)
+            foreach (var l in mHandler.mLisnersAll.ToArray())
             {
                 if (l(msgType, what, args))
                 {

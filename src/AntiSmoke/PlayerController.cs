@@ -32,9 +32,9 @@ namespace AntiSmoke
 		// Use this for initialization
 		void Start () {
 			Init();
-			// Uses the second valid controller index only; with fewer than two, controller stays
-			// null and only Fire1 shoots.
-			int[] arr = HvrApi.GetControllerHandle().GetValidIndices();
+			// Uses the second valid controller index only; with fewer than two, or no controller
+			// handle, controller stays null and only Fire1 shoots.
+			int[] arr = HvrApi.GetControllerHandle() != null ? HvrApi.GetControllerHandle().GetValidIndices() : new int[0];
 			for (var j = 0; j < arr.Length; j++)
 			{
 				var index = arr[j];

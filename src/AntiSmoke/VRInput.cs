@@ -14,11 +14,11 @@ namespace AntiSmoke
 
         /// <summary>
         /// Returns true as soon as any available valid controller reports the button down;
-        /// unavailable controllers are skipped.
+        /// unavailable controllers are skipped, and without a controller handle it is false.
         /// </summary>
         public static bool GetKeyDown(KeyCode keyCode)
         {
-            foreach (var i in HvrApi.GetControllerHandle().GetValidIndices())
+            foreach (var i in HvrApi.GetControllerHandle() != null ? HvrApi.GetControllerHandle().GetValidIndices() : new int[0])
             {
                 var controller = HvrApi.GetControllerHandle().GetControllerByIndex(i);
                 if (controller.IsAvailable())

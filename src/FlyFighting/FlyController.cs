@@ -57,8 +57,7 @@ namespace FlyFighting
         private DamageType mLastDamageType;
 
         /// <summary>
-        /// Every fly registers here in Awake; nothing in this class removes it, so destroyed flies
-        /// stay in the list.
+        /// Every fly registers here in Awake and leaves in OnDestroy.
         /// </summary>
         static private List<FlyController> _flies = new List<FlyController>();
 
@@ -78,6 +77,11 @@ namespace FlyFighting
             // Health always starts at the maximum, overriding the serialized _health value.
             _health = _maxHealth;
             RandomPosition();
+        }
+
+        void OnDestroy()
+        {
+            _flies.Remove(this);
         }
 
         void Update()

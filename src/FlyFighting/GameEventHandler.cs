@@ -69,7 +69,7 @@ namespace FlyFighting
 
             if(lisnters != null)
             {
-                foreach (var e in lisnters)
+                foreach (var e in lisnters.ToArray())
                 {
                     // A listener returning true stops the rest of that type's listeners, but the
                     // All listeners still run.
@@ -78,7 +78,7 @@ namespace FlyFighting
                 }
             }
 
-            foreach (var e in mHandler.mLisnersAll)
+            foreach (var e in mHandler.mLisnersAll.ToArray())
             {
                 // A true from an All listener ends delivery for this message.
                 if (e.Invoke(msgType, what, args))

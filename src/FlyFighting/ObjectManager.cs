@@ -168,8 +168,8 @@ namespace FlyFighting
                         {
                             var splits = arrays[i].Split(Util.separatorColon, System.StringSplitOptions.RemoveEmptyEntries);
                             weightedObjects[i] = new WeightedObject();
-                            // Without a colon the weight stays 0, so that entry can never be
-                            // picked unless every weight is 0.
+                            // Without a colon the weight is 1.
+                            weightedObjects[i].weight = 1;
                             if (splits.Length > 1)
                             {
                                 weightedObjects[i].weight = Util.ParseFloat(splits[1], 1);

@@ -76,10 +76,9 @@ namespace FlyFighting
                 string[] ss = node.InnerText.Split(separatorRange, StringSplitOptions.RemoveEmptyEntries);
                 if (ss.Length > 1)
                 {
-                    // The bounds go through the integer parser, so "1.5-3" is not a valid range
-                    // and falls back to 0.
-                    float min = Parse(ss[0], -1);
-                    float max = Parse(ss[1], -1);
+                    // The bounds may be fractional, as in "1.5-3".
+                    float min = ParseFloat(ss[0], -1);
+                    float max = ParseFloat(ss[1], -1);
                     if (min >= 0 && max >= 0)
                     {
                         // With float arguments the upper bound is inclusive; a range like "2-5"
@@ -91,7 +90,7 @@ namespace FlyFighting
                 {
                     // An unparseable single value gives -1, which callers take as skip. A missing
                     // or empty node gives 0.
-                    return Parse(ss[0], -1);
+                    return ParseFloat(ss[0], -1);
                 }
             }
             return 0;

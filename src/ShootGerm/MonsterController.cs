@@ -21,7 +21,8 @@ namespace ShootGerm
 
 		private MonsterProperty _property;
 
-		private bool _hasShot;
+		// True while AutoShoot runs or Start is still to begin it; OnDisable clears it.
+		private bool _hasShot = true;
 
 		private bool _isShooting;
 
@@ -81,7 +82,6 @@ namespace ShootGerm
 		private void OnEnable()
 		{
 			canShoot = true;
-			_hasShot = true;
 			_isShooting = false;
 			hasDead = false;
 			bubble.SetActive(false);
@@ -89,6 +89,7 @@ namespace ShootGerm
 			{
 				StartCoroutine(AutoShoot(Property.AttackFrequence));
 			}
+			_hasShot = true;
 		}
 
 		private void OnDisable()
