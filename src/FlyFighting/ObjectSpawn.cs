@@ -62,8 +62,8 @@ namespace FlyFighting
         }
 
         /// <summary>
-        /// Message 1 starts a spawn run and 4 stops it and clears live creatures; returning false
-        /// does not mark the message as handled.
+        /// Game_Started starts a spawn run, and Game_Stopped stops it and clears live creatures;
+        /// returning false does not mark the message as handled.
         /// </summary>
         public bool OnMessage(MessageType msgType, int what, params object[] args)
         {
@@ -71,10 +71,10 @@ namespace FlyFighting
             {
                 switch (what)
                 {
-                    case 1://开始游戏
+                    case MsgLevel.Game_Started://开始游戏
                         StartSpwan();
                         break;
-                    case 4://游戏结束
+                    case MsgLevel.Game_Stopped://游戏结束
                         StopSpwan();
                         break;
                 }

@@ -45,22 +45,19 @@ namespace FlyFighting
             GameEventHandler.UnregisterListner(OnMessage, MessageType.Level);
         }
 
-        /// <summary>
-        /// 1 = start, 4 = end, 5 = pause, 6 = resume.
-        /// </summary>
         public bool OnMessage(MessageType msgType, int what, params object[] args)
         {
             if (msgType == MessageType.Level)
             {
                 switch (what)
                 {
-                    case 1://开始游戏
+                    case MsgLevel.Game_Started://开始游戏
                         uiGameOver.SetActive(false);
                         uiMenu.SetActive(false);
                         uiHowToPlay.SetActive(false);
                         uiGamePaused.SetActive(false);
                         break;
-                    case 4://结果游戏
+                    case MsgLevel.Game_Stopped://结果游戏
                         // An end the player asked for returns straight to the menu. A natural end
                         // shows the result after one second.
                         if (userStopGameFlag)
@@ -76,10 +73,10 @@ namespace FlyFighting
                         }
                         uiGamePaused.SetActive(false);
                         break;
-                    case 5:
+                    case MsgLevel.Game_Paused:
                         uiGamePaused.SetActive(true);
                         break;
-                    case 6:
+                    case MsgLevel.Game_Resumed:
                         uiGamePaused.SetActive(false);
                         break;
                 }

@@ -23,15 +23,15 @@ namespace FlyFighting
             {
                 switch (what)
                 {
-                    case 1://开始游戏
-                    case 6://继续游戏
+                    case MsgLevel.Game_Started://开始游戏
+                    case MsgLevel.Game_Resumed://继续游戏
                         foreach (VRRayController r in VRInputModule.rays)
                         {
                             r.enabled = false;
                         }
                         break;
-                    case 4://结束游戏
-                    case 5://暂停
+                    case MsgLevel.Game_Stopped://结束游戏
+                    case MsgLevel.Game_Paused://暂停
                         foreach (VRRayController r in VRInputModule.rays)
                         {
                             r.enabled = true;
