@@ -78,7 +78,7 @@ namespace AntiSmoke
 			if (timer > shotDelta)
 			{
 				RaycastHit hit;
-				if (Physics.Raycast(new Ray(shotPos.position, shotPos.forward), out hit, 100, (int)monsterLayerMask))
+				if (Physics.Raycast(new Ray(shotPos.position, shotPos.forward), out hit, 100, monsterLayerMask))
 				{
 					if (hit.transform.CompareTag("Monster"))
 					{

@@ -31,10 +31,10 @@ namespace AntiSmoke
 			Init();
 			// State ids are shared with the Animator's "State" integer: 100 rolls and shoots, 101
 			// reloads, 110 dies.
-			RegistState(100, new StateFunc.EnterFunc(Shot_Enter), new StateFunc.UpdateFunc(Shot_Update));
+			RegistState(100, Shot_Enter, Shot_Update);
 
-			RegistState(101, null, new StateFunc.UpdateFunc(Reload_Update));
-			RegistState(110, new StateFunc.EnterFunc(Dead_Enter), new StateFunc.UpdateFunc(Dead_Update));
+			RegistState(101, null, Reload_Update);
+			RegistState(110, Dead_Enter, Dead_Update);
 			ChangeState(100);
 		}
 

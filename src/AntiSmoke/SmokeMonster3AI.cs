@@ -21,9 +21,9 @@ namespace AntiSmoke
 		// Use this for initialization
 		void Start () {
 			Init();
-			RegistState(0, new StateFunc.EnterFunc(Idle_Enter), new StateFunc.UpdateFunc(Idle_Update));
-			RegistState(100, null, new StateFunc.UpdateFunc(Shot_Update));
-			RegistState(110, new StateFunc.EnterFunc(Dead_Enter), new StateFunc.UpdateFunc(Dead_Update));
+			RegistState(0, Idle_Enter, Idle_Update);
+			RegistState(100, null, Shot_Update);
+			RegistState(110, Dead_Enter, Dead_Update);
 
 			ChangeState(0);
 		}

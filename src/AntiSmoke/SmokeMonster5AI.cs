@@ -23,11 +23,11 @@ namespace AntiSmoke
 		// Use this for initialization
 		void Start () {
 			Init();
-			RegistState(0, new StateFunc.EnterFunc(Idle_Enter), new StateFunc.UpdateFunc(Idle_Update));
-			RegistState(100, new StateFunc.EnterFunc(Shot_Enter), new StateFunc.UpdateFunc(Shot_Update));
+			RegistState(0, Idle_Enter, Idle_Update);
+			RegistState(100, Shot_Enter, Shot_Update);
 
-			RegistState(101, new StateFunc.EnterFunc(Tp_Enter), new StateFunc.UpdateFunc(Tp_Update));
-			RegistState(110, new StateFunc.EnterFunc(Dead_Enter), new StateFunc.UpdateFunc(Dead_Update));
+			RegistState(101, Tp_Enter, Tp_Update);
+			RegistState(110, Dead_Enter, Dead_Update);
 			ChangeState(100);
 		}
 		

@@ -23,10 +23,10 @@ namespace AntiSmoke
 		// Use this for initialization
 		void Start () {
 			Init();
-			RegistState(100, new StateFunc.EnterFunc(Shot_Enter), new StateFunc.UpdateFunc(Shot_Update));
+			RegistState(100, Shot_Enter, Shot_Update);
 
-			RegistState(101, new StateFunc.EnterFunc(Reload_Enter), new StateFunc.UpdateFunc(Reload_Update));
-			RegistState(110, new StateFunc.EnterFunc(Dead_Enter), new StateFunc.UpdateFunc(Dead_Update));
+			RegistState(101, Reload_Enter, Reload_Update);
+			RegistState(110, Dead_Enter, Dead_Update);
 
 			ChangeState(100);
 			// Particle cue 1.05 s after start, independent of the reload state that also plays it.

@@ -150,7 +150,7 @@ namespace FlyFighting
         {
             if (node != null)
             {
-                return ParseFloat(node.InnerText, (float)defaultValue);
+                return ParseFloat(node.InnerText, defaultValue);
             }
             return defaultValue;
         }

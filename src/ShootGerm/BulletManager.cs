@@ -59,9 +59,8 @@ namespace ShootGerm
 				bullets.RemoveAt(i);
 				UnityEngine.Object.Destroy(gameObject);
 			}
-			// The bool cast is Unity's check, false for a reference whose object was already
-			// destroyed.
-			if ((bool)bossBullet)
+			// Unity's bool check is false for a reference whose object was already destroyed.
+			if (bossBullet)
 			{
 				UnityEngine.Object.Destroy(bossBullet);
 			}

@@ -28,15 +28,14 @@ namespace ShootGerm
 		{
 			// A re-enabled monster returns to idle and may show its hit reaction again.
 			hasHitted = false;
-			if ((bool)m_animator)
+			if (m_animator)
 			{
-				AnimatorStateInfo currentAnimatorStateInfo = m_animator.GetCurrentAnimatorStateInfo(0);
-				if (!currentAnimatorStateInfo.IsName("idle"))
+				if (!m_animator.GetCurrentAnimatorStateInfo(0).IsName("idle"))
 				{
 					m_animator.SetTrigger("idle");
 				}
 			}
-			if ((bool)deadAnimator && !deadAnimator.GetCurrentAnimatorStateInfo(0).IsName("idle"))
+			if (deadAnimator && !deadAnimator.GetCurrentAnimatorStateInfo(0).IsName("idle"))
 			{
 				deadAnimator.SetTrigger("idle");
 			}
@@ -74,7 +73,7 @@ namespace ShootGerm
 					m_animator.SetTrigger("attack");
 				}
 			}
-			if (m_property.IsDead && (bool)deadAnimator)
+			if (m_property.IsDead && deadAnimator)
 			{
 				deadAnimator.SetTrigger("dead");
 			}
