@@ -212,8 +212,8 @@ public class ShootGermTests : GameTest
     {
         Kill(MonsterAt(s.spawner.spawnPoints[0]), MonsterAt(s.spawner.spawnPoints[1]));
         Frames();
-        Assert.NotNull(BulletManager.BossBullet1);
-        return BulletManager.BossBullet1.GetComponentInChildren<GestureManager>();
+        Assert.NotNull(BulletManager.BossBullet);
+        return BulletManager.BossBullet.GetComponentInChildren<GestureManager>();
     }
 
     [Fact]
@@ -222,10 +222,10 @@ public class ShootGermTests : GameTest
         var s = Start();
         Kill(MonsterAt(s.spawner.spawnPoints[0]));
         Assert.Equal(1, ShootGermScene.Get<int>(s.boss, "currentKill"));
-        Assert.Null(BulletManager.BossBullet1);
+        Assert.Null(BulletManager.BossBullet);
         Kill(MonsterAt(s.spawner.spawnPoints[1]));
         Frames(2);
-        Assert.NotNull(BulletManager.BossBullet1);
+        Assert.NotNull(BulletManager.BossBullet);
         Assert.Equal(0.5f, TimeManager.timeScale);
         Assert.All(Monsters(), m => Assert.Equal(0.5f, m.GetComponent<Animator>().speed));
         Kill(Monsters()[0]);

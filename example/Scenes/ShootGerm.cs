@@ -146,7 +146,7 @@ public class ShootGermScene : SceneDef
 
     public override string Status()
     {
-        var ball = BulletManager.BossBullet1 ? BulletManager.BossBullet1.GetComponentInChildren<GestureManager>() : null;
+        var ball = BulletManager.BossBullet ? BulletManager.BossBullet.GetComponentInChildren<GestureManager>() : null;
         var bossState = !boss ? " (gone)" : boss.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("dead") ? " (dead)" : "";
         var monsters = Object.FindObjectsOfType<MonsterProperty>().Where(m => !m.IsDead).ToArray();
         return string.Format("scene ShootGerm | player hp {0} | monsters {1} | stage {2} | boss hp {3}{4} | kills {5}/{6} | ball {7} | fly ball {8} | anim speed {9} | cursor {10} | lose {11} | key {12} | unlocked {13}",

@@ -82,16 +82,16 @@ namespace ShootGerm
 			// currentWaypoint is still null here, so any childless waypoint qualifies; with none,
 			// indexing [0] throws.
 			currentWaypoint = GetAvailableWaypoint()[0];
-			base.transform.position = currentWaypoint.position;
-			Vector3 vector = player.position - base.transform.position;
+			transform.position = currentWaypoint.position;
+			Vector3 view = player.position - transform.position;
 			// y is zeroed so the boss only turns around the vertical axis and never tilts.
-			vector.y = 0f;
-			base.transform.forward = vector;
+			view.y = 0f;
+			transform.forward = view;
 			for (int i = 0; i < bossWaypoint.Length; i++)
 			{
-				Vector3 vector2 = player.position - bossWaypoint[i].position;
-				vector2.y = 0f;
-				bossWaypoint[i].forward = vector2;
+				Vector3 waypointView = player.position - bossWaypoint[i].position;
+				waypointView.y = 0f;
+				bossWaypoint[i].forward = waypointView;
 			}
 			StartCoroutine(TpSkill());
 		}
@@ -122,7 +122,7 @@ namespace ShootGerm
 		{
 			// Kills are ignored while a boss ball exists, so only one ball is ever in flight from
 			// this path.
-			if (!BulletManager.BossBullet1)
+			if (!BulletManager.BossBullet)
 			{
 				currentKill++;
 				if (currentKill >= ShotNeedkill)
@@ -145,11 +145,11 @@ namespace ShootGerm
 				m_audio.PlayOneShot(EscapeClip);
 				// The last level keeps the object for 2 s so the death trigger and escape sound
 				// can play.
-				Object.Destroy(base.gameObject, 2f);
+				Object.Destroy(gameObject, 2f);
 			}
 			else
 			{
-				Object.Destroy(base.gameObject);
+				Object.Destroy(gameObject);
 			}
 		}
 
@@ -157,14 +157,14 @@ namespace ShootGerm
 		{
 			if (!Isdead)
 			{
-				GameObject gameObject = Object.Instantiate(bulletPrefab);
+				GameObject ball = Object.Instantiate(bulletPrefab);
 				// Detached from any parent so the ball does not follow the boss when it teleports.
-				gameObject.transform.parent = null;
-				gameObject.transform.localScale = Vector3.one;
-				gameObject.transform.position = bulletShootPos.position;
+				ball.transform.parent = null;
+				ball.transform.localScale = Vector3.one;
+				ball.transform.position = bulletShootPos.position;
 				// Unlike the boss's own facing, y is kept, so the ball aims straight at the
 				// player.
-				gameObject.transform.forward = player.position - bulletShootPos.position;
+				ball.transform.forward = player.position - bulletShootPos.position;
 				m_audio.PlayOneShot(shootClip);
 				m_modelAnimator.SetTrigger("attack");
 				m_emojiAnimator.SetTrigger("angryEmo");
@@ -192,10 +192,10 @@ namespace ShootGerm
 				yield return new WaitForSeconds(tpDeltaTime);
 				// Checked again after every wait because the boss may have died or fired during
 				// it.
-				if (!Isdead && !(BulletManager.BossBullet1 != null))
+				if (!Isdead && BulletManager.BossBullet == null)
 				{
 					List<Transform> availWaypoint = GetAvailableWaypoint();
-					if (availWaypoint.Count <= 0 || BulletManager.BossBullet1 != null)
+					if (availWaypoint.Count <= 0 || BulletManager.BossBullet != null)
 					{
 						continue;
 					}
@@ -205,14 +205,14 @@ namespace ShootGerm
 					// The position jump comes 0.3 s after the 'tp' trigger, so state is checked a
 					// third time.
 					yield return new WaitForSeconds(0.3f);
-					if (!Isdead && !(BulletManager.BossBullet1 != null))
+					if (!Isdead && BulletManager.BossBullet == null)
 					{
 						SpawnMonsters();
-						base.transform.position = t.position;
+						transform.position = t.position;
 						currentWaypoint = t;
-						Vector3 vector = player.position - base.transform.position;
-						vector.y = 0f;
-						base.transform.forward = vector;
+						Vector3 view = player.position - transform.position;
+						view.y = 0f;
+						transform.forward = view;
 					}
 				}
 			}
@@ -220,25 +220,25 @@ namespace ShootGerm
 
 		private void SpawnMonsters()
 		{
-			foreach (Transform transform in monsterSpawnpoint)
+			foreach (Transform point in monsterSpawnpoint)
 			{
-				Vector3 vector = player.position - transform.position;
-				vector.y = 0f;
-				transform.forward = vector;
+				Vector3 view = player.position - point.position;
+				view.y = 0f;
+				point.forward = view;
 			}
 			// Random.Range with ints excludes the max, giving 0..Length-1. An empty array throws
 			// here.
-			int num = Random.Range(0, monsterSpawnpoint.Length);
-			Transform spawnpoint = monsterSpawnpoint[num];
+			int first = Random.Range(0, monsterSpawnpoint.Length);
+			Transform spawnpoint = monsterSpawnpoint[first];
 			MonsterSpawner.instance.Spawn(currentWaypoint, spawnpoint.position);
-			int num2 = Random.Range(0, monsterSpawnpoint.Length);
-			if (num == num2)
+			int second = Random.Range(0, monsterSpawnpoint.Length);
+			if (first == second)
 			{
 				// A clash moves to the next point, wrapping at the end. With 4 points, 3 and 3
 				// become 3 and 0. With 1 point both spawns share it.
-				num2 = ((num2 + 1 < monsterSpawnpoint.Length) ? (num2 + 1) : 0);
+				second = second + 1 < monsterSpawnpoint.Length ? second + 1 : 0;
 			}
-			spawnpoint = monsterSpawnpoint[num2];
+			spawnpoint = monsterSpawnpoint[second];
 			MonsterSpawner.instance.Spawn(currentWaypoint, spawnpoint.position);
 			m_audio.PlayOneShot(spawnClip);
 		}

@@ -36,7 +36,7 @@ namespace ShootGerm
         {
             // Movement is scaled by TimeManager.timeScale, but the lifetime below counts unscaled
             // seconds, so a slowed bullet still expires after 5 seconds.
-            transform.transform.position = transform.transform.position + transform.forward * Time.deltaTime * m_speed * TimeManager.timeScale;
+            transform.position = transform.position + transform.forward * Time.deltaTime * m_speed * TimeManager.timeScale;
 
             m_liveTime -= Time.deltaTime;
 

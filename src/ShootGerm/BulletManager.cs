@@ -12,7 +12,7 @@ namespace ShootGerm
 
 		private static GameObject bossBullet = null;
 
-		public static GameObject BossBullet1
+		public static GameObject BossBullet
 		{
 			get
 			{
@@ -55,9 +55,9 @@ namespace ShootGerm
 			// Walks backwards so RemoveAt never shifts an entry that has not been visited yet.
 			for (int i = bullets.Count - 1; i >= 0; i--)
 			{
-				GameObject gameObject = bullets[i];
+				GameObject bullet = bullets[i];
 				bullets.RemoveAt(i);
-				UnityEngine.Object.Destroy(gameObject);
+				UnityEngine.Object.Destroy(bullet);
 			}
 			// Unity's bool check is false for a reference whose object was already destroyed.
 			if (bossBullet)

@@ -72,13 +72,13 @@ namespace ShootGerm
 			if (timer < LinkTime && currentIndex < MaxIndex)
 			{
 				timer += Time.fixedDeltaTime;
-				RaycastHit[] array = Physics.RaycastAll(new Ray(playerBulleTransform.position, playerBulleTransform.forward));
-				for (int i = 0; i < array.Length; i++)
+				RaycastHit[] hits = Physics.RaycastAll(new Ray(playerBulleTransform.position, playerBulleTransform.forward));
+				for (int i = 0; i < hits.Length; i++)
 				{
-					BossBulletGestureButton component = array[i].transform.GetComponent<BossBulletGestureButton>();
-					if (component != null)
+					BossBulletGestureButton button = hits[i].transform.GetComponent<BossBulletGestureButton>();
+					if (button != null)
 					{
-						component.LinkButton();
+						button.LinkButton();
 						// At most one button is linked per physics step.
 						return;
 					}
@@ -89,7 +89,7 @@ namespace ShootGerm
 			if (timer > LinkTime && currentIndex < MaxIndex)
 			{
 				GetComponentInParent<BossBullet>().OnAttackPlayer();
-				Object.Instantiate(flyBall, base.transform.position, Quaternion.identity).transform.forward = HVRCORE.HVRLayoutCore.m_LeftCamObj.position - base.transform.position;
+				Object.Instantiate(flyBall, transform.position, Quaternion.identity).transform.forward = HVRCORE.HVRLayoutCore.m_LeftCamObj.position - transform.position;
 			}
 		}
 
@@ -122,7 +122,7 @@ namespace ShootGerm
 			boss.OnBulletDestroy();
 			TimeManager.timeScale = 1f;
 			BulletManager.DestroyAllBullet();
-			Object.Destroy(Object.Instantiate(explodeFx, base.transform.position, Quaternion.identity), 1.5f);
+			Object.Destroy(Object.Instantiate(explodeFx, transform.position, Quaternion.identity), 1.5f);
 		}
 	}
 }

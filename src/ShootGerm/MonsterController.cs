@@ -71,7 +71,7 @@ namespace ShootGerm
 		{
 			// Registered here so MonsterManager.DestroyAllMonster can remove it on loss or boss
 			// death.
-			MonsterManager.RegisterMonster(base.gameObject);
+			MonsterManager.RegisterMonster(gameObject);
 			canShoot = true;
 			_hasShot = true;
 			_isShooting = false;
@@ -162,10 +162,10 @@ namespace ShootGerm
 		{
 			// The spawner and boss are told before the object goes; a BossController must exist in
 			// the scene.
-			Object.FindObjectOfType<MonsterSpawner>().OnMonsterDead(base.gameObject);
+			Object.FindObjectOfType<MonsterSpawner>().OnMonsterDead(gameObject);
 			BossController.instance.OnMonsterDead();
-			MonsterManager.UnRegisterMonster(base.gameObject);
-			Object.Destroy(base.gameObject);
+			MonsterManager.UnRegisterMonster(gameObject);
+			Object.Destroy(gameObject);
 		}
 
 		public void ShootEvent()
@@ -178,10 +178,10 @@ namespace ShootGerm
 			GameObject obj = Object.Instantiate(bulletPrefab);
 			obj.transform.parent = null;
 			obj.transform.localScale = Vector3.one;
-			Bullet component = obj.GetComponent<Bullet>();
-			component.m_damage = _property.Power;
-			component.m_speed = _property.BulletSpeed;
-			component.m_maxHp = _property.BulletHp;
+			Bullet bullet = obj.GetComponent<Bullet>();
+			bullet.m_damage = _property.Power;
+			bullet.m_speed = _property.BulletSpeed;
+			bullet.m_maxHp = _property.BulletHp;
 			obj.transform.position = bulletShootPos.position;
 			// Bullets aim at the left camera object, where the player's head is tracked.
 			obj.transform.forward = HVRCORE.HVRLayoutCore.m_LeftCamObj.position - bulletShootPos.position;

@@ -31,9 +31,9 @@ namespace ShootGerm
 			// Iterates from the end so removing the current entry keeps earlier indices valid.
 			for (int i = monsters.Count - 1; i >= 0; i--)
 			{
-				GameObject gameObject = monsters[i];
+				GameObject monster = monsters[i];
 				monsters.RemoveAt(i);
-				UnityEngine.Object.Destroy(gameObject);
+				UnityEngine.Object.Destroy(monster);
 			}
 		}
 	}
