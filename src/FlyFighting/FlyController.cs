@@ -286,17 +286,17 @@ namespace FlyFighting
             // sideways on screen rather than toward or away from the player.
             dir = Vector3.ProjectOnPlane(dir, GameObject.FindGameObjectWithTag("MainCamera").transform.forward);
 
-            float minDotAngle = -1;
+            float maxDot = -1;
             FlyPosition ret = null;
 
             for (int i = 0; i < mCurrentPosition._connections.Count; i++)
             {
-                float ang = Vector3.Dot((mCurrentPosition._connections[i].transform.position - transform.position).normalized, dir);
+                float dot = Vector3.Dot((mCurrentPosition._connections[i].transform.position - transform.position).normalized, dir);
                 // The connection best aligned with the flee direction wins; starting at -1 with >=
                 // means some connection is always chosen if any exist.
-                if (ang >= minDotAngle)
+                if (dot >= maxDot)
                 {
-                    minDotAngle = ang;
+                    maxDot = dot;
                     ret = mCurrentPosition._connections[i];
                 }
             }

@@ -110,9 +110,9 @@ namespace FlyFighting
                 xml.Load(stream);
             }
 
-            XmlNodeList node = xml.DocumentElement.SelectNodes("Object");
+            XmlNodeList objectNodes = xml.DocumentElement.SelectNodes("Object");
 
-            foreach (XmlNode xn in node)
+            foreach (XmlNode xn in objectNodes)
             {
                 // Each Object node is matched by id to an entry in the objects array; unmatched or
                 // negative ids are logged and skipped.
@@ -147,26 +147,26 @@ namespace FlyFighting
             }
 
 
-            XmlNodeList xmlNodeList = xml.DocumentElement.SelectNodes("RObject");
+            XmlNodeList groupNodes = xml.DocumentElement.SelectNodes("RObject");
 
-            foreach (XmlNode xn in xmlNodeList)
+            foreach (XmlNode xn in groupNodes)
             {
                 int rid = Util.ParseInt(xn.Attributes["rid"], -1);
 
-                XmlNode node2 = null;
+                XmlNode objectsAttribute = null;
                 if (rid >= 0)
                 {
-                    node2 = xn.Attributes["objects"];
-                    if (node2 != null)
+                    objectsAttribute = xn.Attributes["objects"];
+                    if (objectsAttribute != null)
                     {
                         // The objects attribute is a space-separated list of id:weight pairs,
                         // where a missing weight parses as 1.
-                        string[] arrays = node2.InnerText.Split(Util.separatorSpace, System.StringSplitOptions.RemoveEmptyEntries);
-                        WeightedObject[] weightedObjects = new WeightedObject[arrays.Length];
+                        string[] entries = objectsAttribute.InnerText.Split(Util.separatorSpace, System.StringSplitOptions.RemoveEmptyEntries);
+                        WeightedObject[] weightedObjects = new WeightedObject[entries.Length];
                         float total = 0f;
-                        for (int i = 0; i < arrays.Length; i++)
+                        for (int i = 0; i < entries.Length; i++)
                         {
-                            var splits = arrays[i].Split(Util.separatorColon, System.StringSplitOptions.RemoveEmptyEntries);
+                            var splits = entries[i].Split(Util.separatorColon, System.StringSplitOptions.RemoveEmptyEntries);
                             weightedObjects[i] = new WeightedObject();
                             // Without a colon the weight is 1.
                             weightedObjects[i].weight = 1;
@@ -174,11 +174,11 @@ namespace FlyFighting
                             {
                                 weightedObjects[i].weight = Util.ParseFloat(splits[1], 1);
                             }
-                            int id1;
+                            int id;
                             // Ids must already be loaded from Object nodes; one bad id discards
                             // the whole group.
-                            if (!int.TryParse(splits[0], out id1)
-                                || !_Instance.mId2Object.TryGetValue(id1, out weightedObjects[i].obj))
+                            if (!int.TryParse(splits[0], out id)
+                                || !_Instance.mId2Object.TryGetValue(id, out weightedObjects[i].obj))
                             {
                                 weightedObjects = null;
                                 break;

@@ -125,8 +125,8 @@ namespace FlyFighting
                 doc.Load(stream);
             }
             mStartTime = Time.time;
-            XmlNode spaw = (doc.DocumentElement.SelectSingleNode("./Spawn"));
-            foreach (XmlNode node in spaw.ChildNodes)
+            XmlNode spawn = doc.DocumentElement.SelectSingleNode("./Spawn");
+            foreach (XmlNode node in spawn.ChildNodes)
             {
                 // Yielding once per node spreads parsing across frames, and a run of skipped nodes
                 // still cannot lock up a single frame.
