@@ -17,18 +17,18 @@ public class HVRHandInput : VRHandInput
     {
         if (HvrApi.GetControllerHandle() != null)
         {
-            int[] array = HvrApi.GetControllerHandle().GetValidIndices();
-            for (int i = 0; i < array.Length; i++)
+            int[] validControllers = HvrApi.GetControllerHandle().GetValidIndices();
+            for (int i = 0; i < validControllers.Length; i++)
             {
                 if (identify.rigTag == VRRigIdentify.Tag.RightHand && i == 1)
                 {
-                    mController = HvrApi.GetControllerHandle().GetControllerByIndex(array[i]);
+                    mController = HvrApi.GetControllerHandle().GetControllerByIndex(validControllers[i]);
                     break;
                 }
 
                 if (identify.rigTag == VRRigIdentify.Tag.LeftHand && i == 2)
                 {
-                    mController = HvrApi.GetControllerHandle().GetControllerByIndex(array[i]);
+                    mController = HvrApi.GetControllerHandle().GetControllerByIndex(validControllers[i]);
                     break;
                 }
                 mController = null;

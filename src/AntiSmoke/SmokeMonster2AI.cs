@@ -142,11 +142,10 @@ namespace AntiSmoke
 		private void Shot_Update(float delta)
 		{
 			timer += delta;
-			// Holds a plain distance, not a squared one; the 0.1 arrival threshold is in world
-			// units.
-			float sqrDis = Vector3.Distance(transform.position, m_MoveTransforms[m_NextPos].position);
+			// The 0.1 arrival threshold is in world units.
+			float distance = Vector3.Distance(transform.position, m_MoveTransforms[m_NextPos].position);
 
-			if (sqrDis > 0.1f)
+			if (distance > 0.1f)
 			{
 				AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
 				if (info.IsName("Roll"))
