@@ -73,7 +73,7 @@ namespace AntiSmoke
             get
             {
                 // When this is false, VRHandInput answers from the keyboard keys instead.
-                return mController != null && mController.IsAvailable(); ;
+                return mController != null && mController.IsAvailable();
             }
         }
 

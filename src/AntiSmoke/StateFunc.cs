@@ -17,7 +17,7 @@ namespace AntiSmoke
 	}
 
 	/// <summary>
-	/// Generic payload for state entry; the shown states ignore it.
+	/// Generic payload for state entry; the monsters' states ignore it.
 	/// </summary>
 	public class StateParam
 	{

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace FlyFighting
 {
     /// <summary>
-    /// Not referenced by any of the code shown here.
+    /// Keeps the player's aimer position; no other script reads it.
     /// </summary>
     public class Player : MonoBehaviour
     {
