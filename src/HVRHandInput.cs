@@ -4,8 +4,8 @@ using UnityEngine;
 public class HVRHandInput : VRHandInput
 {
     /// <summary>
-    /// All five bindings default to the trigger, so the action, button and direction checks can
-    /// fire together until they are reassigned.
+    /// The action, action 2 and numbered bindings default to the trigger and the menu to Back, so
+    /// the action and numbered checks can fire together until they are reassigned.
     /// </summary>
     public ButtonType actionKey=ButtonType.Trigger, action2Key = ButtonType.Trigger,menu=ButtonType.Back,button1= ButtonType.Trigger,button2 = ButtonType.Trigger;
     IController mController;
